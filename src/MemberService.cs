@@ -11,6 +11,7 @@ namespace MemberService
     [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
     public class MemberService
     {
+        [OperationContract]
         [WebGet(UriTemplate = "GetAll")]
         public MemberList GetCollection()
         {
@@ -18,6 +19,7 @@ namespace MemberService
             return biz.GetAll();
         }
 
+        [OperationContract]
         [WebInvoke(UriTemplate = "Add", Method = "POST")]
         public void Create(Member instance)
         {
@@ -25,6 +27,7 @@ namespace MemberService
             biz.Add(instance);
         }
 
+        [OperationContract]
         [WebGet(UriTemplate = "{id}", ResponseFormat = WebMessageFormat.Json)]
         public Member Get(string id)
         {
@@ -32,6 +35,7 @@ namespace MemberService
             return biz.Get(id);
         }
 
+        [OperationContract]
         [WebInvoke(UriTemplate = "{id}", Method = "PUT")]
         public void Update(string id, Member instance)
         {
@@ -39,6 +43,7 @@ namespace MemberService
             biz.Update(id, instance);
         }
 
+        [OperationContract]
         [WebInvoke(UriTemplate = "{id}", Method = "DELETE")]
         public void Delete(string id)
         {
