@@ -1,0 +1,1 @@
+<%@ Application Inherits="MemberService.Global" Language="C#" %>
