@@ -9,24 +9,28 @@ namespace MemberService
         const string fileName = "member.dat";
         string filePath;
         List<Member> memberList = null;
+        static readonly object fileLock = new object();
 
         public BizMember()
         {//'나의 문서 경로'(내 문서) 가져오기
             filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), fileName);
 
-            if (File.Exists(filePath) == false)
+            lock (fileLock)
             {
-                StreamWriter writer = File.CreateText(filePath);
-                writer.WriteLine("user01;홍길동;프로그래머;010-0000-0001;서울 샘플구 샘플동 1-1;");
-                writer.WriteLine("user02;김예시;컨설턴트;010-0000-0002;울산 샘플구 샘플동 2-2;");
-                writer.WriteLine("user03;이예시;전산쟁이;010-0000-0003;경기 샘플시 샘플동 3-3;");
-                writer.WriteLine("user04;박예시;디자이너;010-0000-0004;부산 샘플구 샘플동 4-4;");
-                writer.WriteLine("user05;정예시;월급쟁이;010-0000-0005;광주 샘플구 샘플동 5-5;");
-                writer.Close();
-            }
+                if (File.Exists(filePath) == false)
+                {
+                    StreamWriter writer = File.CreateText(filePath);
+                    writer.WriteLine("user01;홍길동;프로그래머;010-0000-0001;서울 샘플구 샘플동 1-1;");
+                    writer.WriteLine("user02;김예시;컨설턴트;010-0000-0002;울산 샘플구 샘플동 2-2;");
+                    writer.WriteLine("user03;이예시;전산쟁이;010-0000-0003;경기 샘플시 샘플동 3-3;");
+                    writer.WriteLine("user04;박예시;디자이너;010-0000-0004;부산 샘플구 샘플동 4-4;");
+                    writer.WriteLine("user05;정예시;월급쟁이;010-0000-0005;광주 샘플구 샘플동 5-5;");
+                    writer.Close();
+                }
 
-            memberList = new List<Member>();
-            fileToCollection();
+                memberList = new List<Member>();
+                fileToCollection();
+            }
         }
 
         public Member Get(string id)
@@ -43,29 +47,43 @@ namespace MemberService
         public void Add(Member member)
         {
             validateFields(member);
-            memberList.Add(member);
-            collectionToFile();
+            lock (fileLock)
+            {
+                fileToCollection();
+                if (memberList.Exists(x => x.Id == member.Id))
+                    throw new ArgumentException("A member with this id already exists.", "member");
+                memberList.Add(member);
+                collectionToFile();
+            }
         }
 
         public void Update(string id, Member member)
         {
             validateFields(member);
-            int index = memberList.FindIndex(x => x.Id == id);
-            if (index < 0) return;
+            lock (fileLock)
+            {
+                fileToCollection();
+                int index = memberList.FindIndex(x => x.Id == id);
+                if (index < 0) return;
 
-            if (!string.IsNullOrEmpty(member.Name)) memberList[index].Name = member.Name;
-            if (!string.IsNullOrEmpty(member.Job)) memberList[index].Job = member.Job;
-            if (!string.IsNullOrEmpty(member.Phone)) memberList[index].Phone = member.Phone;
-            if (!string.IsNullOrEmpty(member.Address)) memberList[index].Address = member.Address;
-            collectionToFile();
+                if (!string.IsNullOrEmpty(member.Name)) memberList[index].Name = member.Name;
+                if (!string.IsNullOrEmpty(member.Job)) memberList[index].Job = member.Job;
+                if (!string.IsNullOrEmpty(member.Phone)) memberList[index].Phone = member.Phone;
+                if (!string.IsNullOrEmpty(member.Address)) memberList[index].Address = member.Address;
+                collectionToFile();
+            }
         }
 
         public void Delete(string id)
         {
-            int index = memberList.FindIndex(x => x.Id == id);
-            if (index < 0) return;
-            memberList.RemoveAt(index);
-            collectionToFile();
+            lock (fileLock)
+            {
+                fileToCollection();
+                int index = memberList.FindIndex(x => x.Id == id);
+                if (index < 0) return;
+                memberList.RemoveAt(index);
+                collectionToFile();
+            }
         }
 
         static void validateFields(Member member)
@@ -81,6 +99,7 @@ namespace MemberService
 
         void fileToCollection()
         {
+            memberList.Clear();
             StreamReader reader = File.OpenText(filePath);
             string[] token = null;
 

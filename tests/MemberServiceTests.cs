@@ -53,10 +53,13 @@ namespace MemberService.Tests
         [Fact]
         public void AddStoresTheMember()
         {
+            BizMember loadedBefore = new BizMember();
             client.UploadString(url + "Add", "{\"Id\":\"user06\",\"Name\":\"Kim\",\"Job\":\"Dev\",\"PhoneNumber\":\"010-6\",\"Address\":\"Seoul\"}");
+            loadedBefore.Add(new Member() { Id = "user07", Name = "Lee" });
 
             Member stored = new BizMember().Get("user06");
             Assert.Equal(new[] { "Kim", "Dev", "010-6", "Seoul" }, new[] { stored.Name, stored.Job, stored.Phone, stored.Address });
+            Assert.Equal("Lee", new BizMember().Get("user07").Name);
         }
 
         [Fact]
