@@ -35,8 +35,7 @@ namespace MemberService
 
         public Member Get(string id)
         {
-            var member = memberList.Find(x => x.Id == id);
-            return member;
+            return memberList.Find(x => x.Id == id);
         }
 
         public MemberList GetAll()
